@@ -1,0 +1,868 @@
+partial class Module
+{
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void delete(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140_1.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-libraryloader-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern uint SizeofResource(HINSTANCE__* p0, HRSRC__* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-libraryloader-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* LockResource(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-libraryloader-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* LoadResource(HINSTANCE__* p0, HRSRC__* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-libraryloader-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern HRSRC__* FindResourceW(HINSTANCE__* p0, ushort* p1, ushort* p2);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-libraryloader-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern HRSRC__* FindResourceExW(HINSTANCE__* p0, ushort* p1, ushort* p2, ushort p3);
+
+    [System.Runtime.InteropServices.DllImportAttribute("atl140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern HINSTANCE__* lq(ATL.CAtlBaseModule* p0, int p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-interlocked-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int InterlockedIncrement(int* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-interlocked-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int InterlockedDecrement(int* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void lr(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* memmove(void* p0, void* p1, uint p2);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U4)]
+    public static unsafe extern uint wcslen(ushort* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void __CxxUnregisterExceptionObject(void* p0, int p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int __CxxRegisterExceptionObject(void* p0, void* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int __CxxQueryExceptionSize();
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int __CxxDetectRethrow(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("VCRUNTIME140.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void free(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("kernel32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern uint GetLastError();
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* @new(uint p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* ls(uint p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int EnumPrintersW(uint p0, ushort* p1, uint p2, byte* p3, uint p4, uint* p5, uint* p6);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern ushort* wcsstr(ushort* p0, ushort* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-stdio-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int _vscwprintf(ushort* p0, sbyte* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-stdio-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int vswprintf(ushort* p0, ushort* p1, sbyte* p2);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-runtime-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static extern void lu();
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-locale-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static extern int iswctype(ushort p0, ushort p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("advapi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int RegCloseKey(HKEY__* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("advapi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int RegOpenKeyExW(HKEY__* p0, ushort* p1, uint p2, uint p3, HKEY__** p4);
+
+    [System.Runtime.InteropServices.DllImportAttribute("advapi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int RegQueryValueExW(HKEY__* p0, ushort* p1, uint* p2, uint* p3, byte* p4, uint* p5);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int _wcsicmp(ushort* p0, ushort* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-runtime-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static extern void lv();
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-interlocked-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int InterlockedExchange(int* p0, int p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-nls-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U4)]
+    public static extern uint GetACP();
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-nls-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int GetLocaleInfoA(uint p0, uint p1, sbyte* p2, int p3);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-nls-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U4)]
+    public static extern uint GetThreadLocale();
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-sysinfo-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int GetVersionExW(_OSVERSIONINFOW* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int wcscmp(ushort* p0, ushort* p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-heap-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* malloc(uint p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int GetPrinterW(void* p0, uint p1, byte* p2, uint p3, uint* p4);
+
+    [System.Runtime.InteropServices.DllImportAttribute("gdi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int DeleteDC(HDC__* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("gdi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int GetDeviceCaps(HDC__* p0, int p1);
+
+    [System.Runtime.InteropServices.DllImportAttribute("gdi32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern HDC__* CreateDCW(ushort* p0, ushort* p1, ushort* p2, _devicemodeW* p3);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int DeviceCapabilitiesW(ushort* p0, ushort* p1, ushort p2, ushort* p3, _devicemodeW* p4);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-synch-l1-2-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-synch-l1-2-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-synch-l1-2-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void EnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-synch-l1-2-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void LeaveCriticalSection(_RTL_CRITICAL_SECTION* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int ClosePrinter(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int OpenPrinterW(ushort* p0, void** p1, _PRINTER_DEFAULTSW* p2);
+
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int EnumPortsW(ushort* p0, uint p1, byte* p2, uint p3, uint* p4, uint* p5);
+
+    [System.Runtime.InteropServices.DllImportAttribute("ws2_32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern hostent* gethostbyname(sbyte* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("ws2_32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern sbyte* inet_ntoa(in_addr p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-stringansi-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int MultiByteToWideChar(uint p0, uint p1, sbyte* p2, int p3, ushort* p4, int p5);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-stringansi-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int WideCharToMultiByte(uint p0, uint p1, ushort* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-core-string-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int lstrlenW(ushort* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("api-ms-win-crt-runtime-l1-1-0.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static extern void lw();
+
+    [System.Runtime.InteropServices.DllImportAttribute("kernel32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern void* LocalFree(void* p0);
+
+    [System.Runtime.InteropServices.DllImportAttribute("kernel32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U4)]
+    public static unsafe extern uint FormatMessageW(uint p0, void* p1, uint p2, uint p3, ushort* p4, uint p5, sbyte** p6);
+
+    [System.Runtime.InteropServices.DllImportAttribute("ws2_32.dll", ExactSpelling = true)]
+    [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+    public static unsafe extern int lx(void* p0, uint p1, void* p2);
+
+    /// <summary>
+    /// Destroys nElements consecutive 4-byte string slots without freeing their storage. Zero
+    /// elements does nothing.
+    /// </summary>
+    public static unsafe void DestructStrings(ATL.c* pElements, uint nElements)
+    {
+        if ((uint)0 < nElements)
+        {
+            uint remaining;
+            remaining = nElements;
+            ATL.c* element;
+            element = pElements;
+            do
+            {
+                Module.DestroyString(element);
+                element = (ATL.c*)((ulong)element + (ulong)4);
+                remaining = remaining - (uint)1;
+            } while (remaining > (uint)0);
+        }
+    }
+
+    /// <summary>
+    /// Bit 0 of s decides whether the memory is freed after the string is destroyed. Without it
+    /// only the string is destroyed, which suits objects not allocated with new. The pointer is
+    /// returned either way.
+    /// </summary>
+    public static unsafe void* DeleteString(ATL.c* q, uint s)
+    {
+        Module.DestroyString(q);
+        if ((s & (uint)1) != (uint)0)
+            Module.delete(q);
+        return q;
+    }
+
+    /// <summary>
+    /// Makes the buffer writable for at least nLength characters, and never fewer than the current
+    /// length. A shared buffer (reference count above 1) is forked into a private copy. A buffer
+    /// this string owns alone grows only when its allocation is too small.
+    /// </summary>
+    public static unsafe void PrepareWrite(ATL.f* q, int nLength)
+    {
+        int newLength;
+        ATL.CStringData* data;
+        int allocLength;
+
+        // The string pointer addresses the character data. The 16-byte header before it holds the
+        // length at +4, the allocated length at +8 and the reference count at +12.
+        data = (ATL.CStringData*)(*(int*)q - 16);
+        // Raising nLength to the current length keeps a fork or reallocation from cutting off
+        // existing characters.
+        if (*(int*)((ulong)data + (ulong)4) > nLength)
+            nLength = *(int*)((ulong)data + (ulong)4);
+        if (*(int*)((ulong)data + (ulong)12) > 1)
+            Module.ForkString(q, nLength);
+        else
+        {
+            allocLength = *(int*)((ulong)data + (ulong)8);
+            if (allocLength < nLength)
+            {
+                // Growth doubles up to 1024 characters and adds 1024 beyond that, then is raised
+                // to the request. Allocated 100 with 150 needed gives 200, 2000 with 2100 gives
+                // 3024, and 2000 with 5000 gives 5000.
+                newLength = allocLength;
+                if (newLength > 1024)
+                    newLength = newLength + 1024;
+                else
+                    newLength = newLength << 1;
+                if (newLength < nLength)
+                    newLength = nLength;
+                Module.ReallocateString(q, newLength);
+            }
+        }
+    }
+
+    /// <summary>
+    /// -2147024882 is E_OUTOFMEMORY (0x8007000E).
+    /// </summary>
+    public static void ThrowOutOfMemory()
+    {
+        Module.ThrowHResult(-2147024882);
+    }
+
+    /// <summary>
+    /// A null source is treated as an empty string.
+    /// </summary>
+    public static unsafe ATL.c* AssignString(ATL.c* q, ushort* pszSrc)
+    {
+        int length;
+
+        if (pszSrc == (ushort*)null)
+            length = 0;
+        else
+            length = (int)Module.wcslen(pszSrc);
+        Module.SetString((ATL.f*)q, pszSrc, length);
+        return q;
+    }
+
+    public static unsafe ATL.e* GetErrorMessages(Error* q)
+    {
+        return (ATL.e*)((ulong)q + (ulong)12);
+    }
+
+    public static unsafe int GetErrorPosition(Error* q)
+    {
+        return -1;
+    }
+
+    public static unsafe uint GetErrorCode(Error* q)
+    {
+        return (uint)(*(int*)((ulong)q + (ulong)4));
+    }
+
+    public static unsafe int GetErrorSource(Error* q)
+    {
+        return *(int*)((ulong)q + (ulong)8);
+    }
+
+    /// <summary>
+    /// Destroys each element and then frees the block. A null data pointer does nothing, and a zero
+    /// count frees the block without destroying anything.
+    /// </summary>
+    public static unsafe void DestroyStringArray(ATL.e* q)
+    {
+        uint data, count;
+        ATL.c* element;
+
+        data = (uint)(*(int*)(long)q);
+        if (data != (uint)0)
+        {
+            count = (uint)(*(int*)((ulong)q + (ulong)4));
+            if ((uint)0 < count)
+            {
+                element = (ATL.c*)data;
+                do
+                {
+                    Module.DestroyString(element);
+                    element = (ATL.c*)((ulong)element + (ulong)4);
+                    count = count - (uint)1;
+                } while (count > (uint)0);
+            }
+            Module.free(*(void**)(long)q);
+        }
+    }
+
+    public static unsafe int GetSystemErrorCode(SystemError* q)
+    {
+        return *(int*)((ulong)q + (ulong)28);
+    }
+
+    /// <summary>
+    /// Appends "(", then info, then ")" to the first message. Before each of the three accesses the
+    /// message array must be non-empty, or E_INVALIDARG is thrown. A null info adds only the
+    /// parentheses.
+    /// </summary>
+    public static unsafe void AppendErrorInfo(SystemError* q, ushort* info)
+    {
+        SystemError* closingMessages;
+        int length;
+        ATL.f* message;
+        SystemError* textMessages;
+        SystemError* openingMessages;
+
+        openingMessages = (SystemError*)((ulong)q + (ulong)12);
+        if ((uint)0 >= (uint)(*(int*)((ulong)openingMessages + (ulong)4)))
+            Module.ThrowHResult(-2147024809);
+        // 40 is '(' and 41 is ')'.
+        Module.AppendChar((ATL.f*)(*(int*)(long)openingMessages), 40);
+        textMessages = (SystemError*)((ulong)q + (ulong)12);
+        if ((uint)0 >= (uint)(*(int*)((ulong)textMessages + (ulong)4)))
+            Module.ThrowHResult(-2147024809);
+        message = (ATL.f*)(*(int*)(long)textMessages);
+        if (info == (ushort*)null)
+            length = 0;
+        else
+            length = (int)Module.wcslen(info);
+        Module.AppendString(message, info, length);
+        closingMessages = (SystemError*)((ulong)q + (ulong)12);
+        if ((uint)0 >= (uint)(*(int*)((ulong)closingMessages + (ulong)4)))
+            Module.ThrowHResult(-2147024809);
+        Module.AppendChar((ATL.f*)(*(int*)(long)closingMessages), 41);
+    }
+
+    public static unsafe ushort* GetStringBuffer(ATL.f* q)
+    {
+        return *(ushort**)q;
+    }
+
+    /// <summary>
+    /// A null source appends nothing.
+    /// </summary>
+    public static unsafe ATL.c* AppendAssign(ATL.c* q, ushort* pszSrc)
+    {
+        int length;
+
+        if (pszSrc == (ushort*)null)
+            length = 0;
+        else
+            length = (int)Module.wcslen(pszSrc);
+        Module.AppendString((ATL.f*)q, pszSrc, length);
+        return q;
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool TryGetPaperId(Printer* q, short* paperId)
+    {
+        return 0 != 0;
+    }
+
+    public static unsafe void ReleasePrinter(Printer* q)
+    {
+    }
+
+    /// <summary>
+    /// Host resolution runs on every call, before the address string at offset 28 is returned.
+    /// </summary>
+    public static unsafe ATL.c* GetAddress(IPPort* q)
+    {
+        Module.ResolveHostAddress(q, *(int*)((ulong)q + (ulong)20));
+        return (ATL.c*)((ulong)q + (ulong)28);
+    }
+
+    /// <summary>
+    /// The handle is cleared after closing, so a second call does nothing.
+    /// </summary>
+    public static unsafe void CloseRegKey(ATL.CRegKey* q)
+    {
+        uint key;
+
+        key = (uint)(*(int*)(long)q);
+        if (key != (uint)0)
+        {
+            Module.RegCloseKey((HKEY__*)(long)key);
+            *(int*)(long)q = 0;
+        }
+    }
+
+    public static unsafe void ReleaseAuthorizationMgr(AuthorizationMgr* q)
+    {
+    }
+
+    public static uint GetPortKind()
+    {
+        return (uint)3;
+    }
+
+    public static unsafe ATL.c* GetPortName(Port* q)
+    {
+        return (ATL.c*)((ulong)q + (ulong)12);
+    }
+
+    /// <summary>
+    /// Case-sensitive comparison. The string's buffer pointer is passed to wcscmp, so it must not
+    /// be null.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool StringEquals(ATL.c* str1, ushort* psz2)
+    {
+        return Module.wcscmp(*(ushort**)(long)str1, psz2) == 0 ? true : false;
+    }
+
+    /// <summary>
+    /// True only when the unsigned value at offset 56 is above 2 and the value at offset 52 is
+    /// non-zero. The second is read only when the first holds.
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool IsValidPrinter(Printer* q)
+    {
+        int result, flag;
+        bool levelOk;
+
+        unchecked
+        {
+            levelOk = (uint)(*(int*)((ulong)q + (ulong)56)) > 2;
+            if (levelOk)
+            {
+                if (*(int*)((ulong)q + (ulong)52) != 0)
+                    flag = 1;
+                else
+                    flag = 0;
+                result = flag;
+            }
+            else
+                result = 0;
+            return (byte)result != 0 ? true : false;
+        }
+    }
+
+    /// <summary>
+    /// Same rule as DeleteString: the port is always destroyed, and freed only when bit 0 of s is
+    /// set.
+    /// </summary>
+    public static unsafe void* DeletePort(Port* q, uint s)
+    {
+        Module.DestroyPort(q);
+        if ((s & (uint)1) != (uint)0)
+            Module.delete(q);
+        return q;
+    }
+
+    /// <summary>
+    /// Leaves the critical section at offset 8 only when the byte at offset 4 is non-zero;
+    /// otherwise it does nothing.
+    /// </summary>
+    public static unsafe void UnlockPrinter(PrinterBase* q)
+    {
+        if (*(byte*)((ulong)q + (ulong)4) != (byte)0)
+            Module.LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((ulong)q + (ulong)8));
+    }
+
+    public static unsafe void DestroyCriticalSection(ATL.CCriticalSection* q)
+    {
+        Module.DeleteCriticalSection((_RTL_CRITICAL_SECTION*)q);
+    }
+
+    /// <summary>
+    /// Unlike InitCriticalSection, any failure here is thrown as E_OUTOFMEMORY.
+    /// </summary>
+    public static unsafe ATL.CCriticalSection* ConstructCriticalSection(ATL.CCriticalSection* q)
+    {
+        try
+        {
+            Module.InitializeCriticalSection((_RTL_CRITICAL_SECTION*)q);
+        }
+        catch
+        {
+            Module.ThrowHResult(-2147024882);
+        }
+        return q;
+    }
+
+    /// <summary>
+    /// Only sets the fields; no bins are allocated here. The rehash thresholds come from the bin
+    /// count: 100 bins with thresholds 0.25 and 2.25 give a shrink point of 25 and a grow point of
+    /// 225 entries.
+    /// </summary>
+    public static unsafe ATL.au* InitializeMap(ATL.au* q, uint nBins, float fOptimalLoad, float fLoThreshold, float fHiThreshold, uint nBlockSize)
+    {
+        uint loRehash;
+        float bins;
+
+        *(int*)(long)q = 0;
+        *(int*)((ulong)q + (ulong)4) = 0;
+        *(int*)((ulong)q + (ulong)8) = (int)nBins;
+        *(int*)((ulong)q + (ulong)32) = 0;
+        *(int*)((ulong)q + (ulong)36) = (int)nBlockSize;
+        *(int*)((ulong)q + (ulong)40) = 0;
+        *(int*)((ulong)q + (ulong)44) = 0;
+        *(float*)((ulong)q + (ulong)12) = fOptimalLoad;
+        *(float*)((ulong)q + (ulong)16) = fLoThreshold;
+        *(float*)((ulong)q + (ulong)20) = fHiThreshold;
+        bins = (float)nBins;
+        *(uint*)((ulong)q + (ulong)24) = (uint)(bins * fHiThreshold);
+        loRehash = (uint)(bins * fLoThreshold);
+        *(int*)((ulong)q + (ulong)28) = (int)loRehash;
+        // A shrink threshold below 17 is cleared to 0, so small tables never rehash downward. 17
+        // bins at 0.75 give 12, which becomes 0.
+        if (loRehash < (uint)17)
+            *(int*)((ulong)q + (ulong)28) = 0;
+        return q;
+    }
+
+    public static unsafe void DestroyMap(ATL.au* q)
+    {
+        Module.RemoveAllNodes(q);
+    }
+
+    /// <summary>
+    /// Same rule as DeleteString: the port is always destroyed, and freed only when bit 0 of s is
+    /// set.
+    /// </summary>
+    public static unsafe void* DeleteLprPort(LPRPort* q, uint s)
+    {
+        Module.DestroyLprPort(q);
+        if ((s & (uint)1) != (uint)0)
+            Module.delete(q);
+        return q;
+    }
+
+    /// <summary>
+    /// A null pointer does nothing. Otherwise the Printers object is destroyed first and its memory
+    /// released after.
+    /// </summary>
+    public static unsafe void DestroyPrintersPointer(std.av* q)
+    {
+        Printers* printers;
+
+        printers = *(Printers**)(long)q;
+        if (printers != (Printers*)null)
+        {
+            Module.DestroyPrinters(printers);
+            Module.delete(printers);
+        }
+    }
+
+    public static unsafe void ReleasePrintMgr(PrintMgr* q)
+    {
+    }
+
+    /// <summary>
+    /// Frees only a heap buffer, since the inline buffer at q+4 is part of the object. A null
+    /// pointer also reaches free, which ignores it.
+    /// </summary>
+    public static unsafe void FreeAnsiBuffer(ATL.ax* q)
+    {
+        uint buffer;
+
+        buffer = (uint)(*(int*)(long)q);
+        if (buffer != (uint)((ulong)q + (ulong)4))
+            Module.free((void*)(long)buffer);
+    }
+
+    /// <summary>
+    /// When the text fits in 128 bytes it is written through the pointer already stored at q, which
+    /// this method does not set. A null psz stores a null pointer and converts nothing.
+    /// </summary>
+    public static unsafe void ConvertToAnsi(ATL.ax* q, ushort* psz, uint nCodePage)
+    {
+        sbyte* buffer;
+        int size, length;
+
+        unchecked
+        {
+            if (psz == (ushort*)null)
+                *(int*)(long)q = 0;
+            else
+            {
+                // The length counts the terminator so that it is converted too. The byte size
+                // allows two bytes per character for double-byte code pages. 63 characters plus
+                // the terminator need 128 bytes and stay inline, while 64 need 130 and go to the
+                // heap.
+                length = Module.lstrlenW(psz) + 1;
+                size = length << 1;
+                if (size > 128)
+                {
+                    buffer = (sbyte*)Module.malloc((uint)size);
+                    *(sbyte**)(long)q = buffer;
+                    if (buffer == (sbyte*)null)
+                        Module.ThrowHResult(-2147024882);
+                }
+                // A zero return means the conversion failed, and the Win32 error is raised as an
+                // HRESULT.
+                if (Module.WideCharToMultiByte(nCodePage, (uint)0, psz, length, *(sbyte**)(long)q, size, (sbyte*)null, (int*)null) == 0)
+                    Module.ThrowLastError();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Maps the last Win32 error to an HRESULT the way HRESULT_FROM_WIN32 does, so 5 becomes
+    /// 0x80070005. Zero, and values with the high bit set, pass through unchanged.
+    /// </summary>
+    public static void ThrowLastError()
+    {
+        uint error, result;
+
+        error = Module.GetLastError();
+        if ((int)error <= 0)
+            result = error;
+        else
+            result = error & (uint)65535 | (uint)2147942400;
+        Module.ThrowHResult((int)result);
+    }
+
+    /// <summary>
+    /// Reports failure as an HRESULT instead of throwing, and returns 0 on success.
+    /// InitializeCriticalSection can raise a structured exception when memory is short.
+    /// STATUS_NO_MEMORY (0xC0000017) maps to E_OUTOFMEMORY and any other code to E_FAIL.
+    /// </summary>
+    public static unsafe int InitCriticalSection(ATL.CComCriticalSection* q)
+    {
+        int result = 0;
+        int error;
+
+        try
+        {
+            Module.InitializeCriticalSection((_RTL_CRITICAL_SECTION*)q);
+        }
+        catch
+        {
+            if (-1073741801 != System.Runtime.InteropServices.Marshal.GetExceptionCode())
+                error = -2147467259;
+            else
+                error = -2147024882;
+            result = error;
+        }
+        return result;
+    }
+
+    public static unsafe void InitSystemError(SystemError* q, ushort* Method, ushort* Caller, uint code)
+    {
+        *(int*)((ulong)q + (ulong)28) = (int)code;
+        Module.InitError(q);
+        Module.SetErrorContext(q, Method, Caller);
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool GrowBuffer(ATL.e* q, uint nNewSize)
+    {
+        uint growBy, initialSize, newMaxSize, grownSize;
+        void* initial;
+        ATL.c* buffer;
+        uint maxSize;
+
+        maxSize = (uint)(*(int*)((ulong)q + (ulong)8));
+        if (nNewSize > maxSize)
+        {
+            if (*(int*)(long)q == 0)
+            {
+                // The first allocation takes the larger of grow-by and the request, so grow-by 16
+                // with a request of 3 reserves 16 slots.
+                growBy = (uint)(*(int*)((ulong)q + (ulong)12));
+                if (growBy > nNewSize)
+                    initialSize = growBy;
+                else
+                {
+                    initialSize = nNewSize;
+                }
+                initial = Module.malloc(initialSize << 2);
+                *(void**)(long)q = initial;
+                if (initial == null)
+                {
+                    return (byte)0 != 0;
+                }
+                *(int*)((ulong)q + (ulong)8) = (int)initialSize;
+            }
+            else
+            {
+                growBy = (uint)(*(int*)((ulong)q + (ulong)12));
+                // A grow-by of zero means automatic: one eighth of the count, held between 4 and
+                // 1024. A count of 100 gives 12, 20 gives 4, and 10000 gives 1024.
+                if (growBy == (uint)0)
+                {
+                    growBy = (uint)(*(int*)((ulong)q + (ulong)4)) >> 3;
+                    if (growBy < (uint)4)
+                        growBy = 4;
+                    else if (growBy > (uint)1024)
+                        growBy = 1024;
+                }
+                // The new capacity is the larger of the old capacity plus grow-by and the request.
+                grownSize = growBy + maxSize;
+                if (nNewSize < grownSize)
+                    newMaxSize = grownSize;
+                else
+                {
+                    newMaxSize = nNewSize;
+                }
+                buffer = (ATL.c*)Module.malloc(newMaxSize << 2);
+                if (buffer == (ATL.c*)null)
+                {
+                    return (byte)0 != 0;
+                }
+                // The elements are moved as raw bytes and the old block is freed without
+                // destroying them, so each string passes to the new block. Destroying the old
+                // elements here would release strings the new block still points to.
+                Module.memmove(buffer, *(ATL.c**)(long)q, (uint)(*(int*)((ulong)q + (ulong)4) << 2));
+                Module.free(*(void**)(long)q);
+                *(ATL.c**)(long)q = buffer;
+                *(int*)((ulong)q + (ulong)8) = (int)newMaxSize;
+            }
+        }
+        return (byte)1 != 0;
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool SetCount(ATL.e* q, uint nNewSize, int nGrowBy)
+    {
+        uint count, data, remaining;
+        ATL.c* element;
+
+        unchecked
+        {
+            if (nGrowBy != -1)
+                *(int*)((ulong)q + (ulong)12) = nGrowBy;
+            if (nNewSize == (uint)0)
+            {
+                data = (uint)(*(int*)(long)q);
+                if (data != (uint)0)
+                {
+                    remaining = (uint)(*(int*)((ulong)q + (ulong)4));
+                    if ((uint)0 < remaining)
+                    {
+                        element = (ATL.c*)data;
+                        do
+                        {
+                            Module.DestroyString(element);
+                            element = (ATL.c*)((ulong)element + (ulong)4);
+                            remaining = remaining - (uint)1;
+                        } while (remaining > (uint)0);
+                    }
+                    Module.free(*(void**)(long)q);
+                    *(int*)(long)q = 0;
+                }
+                *(int*)((ulong)q + (ulong)4) = 0;
+                *(int*)((ulong)q + (ulong)8) = 0;
+            }
+            else if (nNewSize > (uint)(*(int*)((ulong)q + (ulong)8)))
+            {
+                if (!Module.GrowBuffer(q, nNewSize))
+                    return (byte)0 != 0;
+                count = (uint)(*(int*)((ulong)q + (ulong)4));
+                // Only the slots from the old count up to nNewSize are constructed, because the
+                // moved elements keep their strings.
+                Module.ConstructStrings((ATL.c*)((ulong)count * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), nNewSize - count);
+                *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
+            }
+            else
+            {
+                count = (uint)(*(int*)((ulong)q + (ulong)4));
+                if (nNewSize > count)
+                    Module.ConstructStrings((ATL.c*)((ulong)count * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), nNewSize - count);
+                else if (count > nNewSize)
+                    Module.DestructStrings((ATL.c*)((ulong)nNewSize * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), count - nNewSize);
+                *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
+            }
+            return (byte)1 != 0;
+        }
+    }
+}
