@@ -89,7 +89,7 @@ partial class Module
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern void* ls(uint p0);
 
-    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern int EnumPrintersW(uint p0, ushort* p1, uint p2, byte* p3, uint p4, uint* p5, uint* p6);
 
@@ -163,7 +163,7 @@ partial class Module
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern void* malloc(uint p0);
 
-    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern int GetPrinterW(void* p0, uint p1, byte* p2, uint p3, uint* p4);
 
@@ -203,7 +203,7 @@ partial class Module
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern int ClosePrinter(void* p0);
 
-    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true)]
+    [System.Runtime.InteropServices.DllImportAttribute("winspool.drv", ExactSpelling = true, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     public static unsafe extern int OpenPrinterW(ushort* p0, void** p1, _PRINTER_DEFAULTSW* p2);
 
@@ -864,5 +864,227 @@ partial class Module
             }
             return (byte)1 != 0;
         }
+    }
+
+    /// <summary>
+    /// Throws the exception that matches the HRESULT, so E_OUTOFMEMORY gives OutOfMemoryException.
+    /// </summary>
+    public static void ThrowHResult(int hr)
+    {
+        System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(hr);
+    }
+
+    /// <summary>
+    /// Allocates a string block with room for nAlloc characters and one reference, holding the
+    /// first nLength characters of psz, and returns the address of its characters.
+    /// </summary>
+    private static unsafe ushort* AllocateString(int nAlloc, ushort* psz, int nLength)
+    {
+        byte* data;
+        ushort* chars;
+
+        data = (byte*)Module.malloc((uint)(16 + (nAlloc + 1) * 2));
+        if (data == (byte*)null)
+            Module.ThrowOutOfMemory();
+        *(int*)data = 0;
+        *(int*)(data + 4) = nLength;
+        *(int*)(data + 8) = nAlloc;
+        *(int*)(data + 12) = 1;
+        chars = (ushort*)(data + 16);
+        if (nLength > 0)
+            Module.memmove(chars, psz, (uint)(nLength * 2));
+        chars[nLength] = 0;
+        return chars;
+    }
+
+    /// <summary>
+    /// Drops one reference to the string's block and frees the block when none is left.
+    /// </summary>
+    public static unsafe void DestroyString(ATL.c* q)
+    {
+        int* data;
+
+        data = (int*)(*(int*)q - 16);
+        if (Module.InterlockedDecrement((int*)((ulong)data + (ulong)12)) <= 0)
+            Module.free(data);
+    }
+
+    /// <summary>
+    /// Each of the nElements slots gets an empty string of its own.
+    /// </summary>
+    public static unsafe void ConstructStrings(ATL.c* pElements, uint nElements)
+    {
+        uint i;
+
+        for (i = 0; i < nElements; i++)
+            *(int*)((ulong)pElements + (ulong)(i * 4)) = (int)(long)Module.AllocateString(0, (ushort*)null, 0);
+    }
+
+    /// <summary>
+    /// Replaces a shared buffer with a private copy that has room for nLength characters.
+    /// </summary>
+    public static unsafe void ForkString(ATL.f* q, int nLength)
+    {
+        ushort* chars;
+
+        chars = (ushort*)(long)(*(int*)q);
+        *(int*)q = (int)(long)Module.AllocateString(nLength, chars, *(int*)((long)chars - 12));
+        Module.DestroyString((ATL.c*)&chars);
+    }
+
+    /// <summary>
+    /// Grows a buffer this string owns alone to nLength characters, keeping its characters.
+    /// </summary>
+    public static unsafe void ReallocateString(ATL.f* q, int nLength)
+    {
+        ushort* chars;
+
+        chars = (ushort*)(long)(*(int*)q);
+        *(int*)q = (int)(long)Module.AllocateString(nLength, chars, *(int*)((long)chars - 12));
+        Module.free((void*)((long)chars - 16));
+    }
+
+    /// <summary>
+    /// Sets the length and writes the terminator after it.
+    /// </summary>
+    private static unsafe void SetLength(ATL.f* q, int nLength)
+    {
+        *(int*)(*(int*)q - 12) = nLength;
+        ((ushort*)(long)(*(int*)q))[nLength] = 0;
+    }
+
+    public static unsafe void SetString(ATL.f* q, ushort* pszSrc, int nLength)
+    {
+        Module.PrepareWrite(q, nLength);
+        if (nLength > 0)
+            Module.memmove((ushort*)(long)(*(int*)q), pszSrc, (uint)(nLength * 2));
+        Module.SetLength(q, nLength);
+    }
+
+    public static unsafe void AppendString(ATL.f* q, ushort* pszSrc, int nLength)
+    {
+        int length;
+
+        length = *(int*)(*(int*)q - 12);
+        Module.PrepareWrite(q, length + nLength);
+        if (nLength > 0)
+            Module.memmove((ushort*)(long)(*(int*)q) + length, pszSrc, (uint)(nLength * 2));
+        Module.SetLength(q, length + nLength);
+    }
+
+    public static unsafe void AppendChar(ATL.f* q, ushort ch)
+    {
+        Module.AppendString(q, &ch, 1);
+    }
+
+    /// <summary>
+    /// Empties the Error part: code, source and the message array.
+    /// </summary>
+    public static unsafe void InitError(SystemError* q)
+    {
+        int i;
+
+        for (i = 4; i < 28; i += 4)
+            *(int*)((ulong)q + (ulong)i) = 0;
+    }
+
+    /// <summary>
+    /// Records the method and its caller as the error's two messages, method first.
+    /// </summary>
+    public static unsafe void SetErrorContext(SystemError* q, ushort* Method, ushort* Caller)
+    {
+        ATL.e* messages;
+
+        messages = (ATL.e*)((ulong)q + (ulong)12);
+        if (!Module.SetCount(messages, 2, -1))
+            Module.ThrowOutOfMemory();
+        Module.AssignString((ATL.c*)(long)(*(int*)messages), Method);
+        Module.AssignString((ATL.c*)((ulong)(*(int*)messages) + (ulong)4), Caller);
+    }
+
+    /// <summary>
+    /// Frees the bins and the chain of node blocks, each of which starts with the next block's
+    /// address, and leaves the map empty.
+    /// </summary>
+    public static unsafe void RemoveAllNodes(ATL.au* q)
+    {
+        int block, next;
+
+        Module.free((void*)(long)(*(int*)q));
+        block = *(int*)((ulong)q + (ulong)40);
+        while (block != 0)
+        {
+            next = *(int*)(long)block;
+            Module.free((void*)(long)block);
+            block = next;
+        }
+        *(int*)q = 0;
+        *(int*)((ulong)q + (ulong)4) = 0;
+        *(int*)((ulong)q + (ulong)40) = 0;
+        *(int*)((ulong)q + (ulong)44) = 0;
+    }
+
+    public static unsafe void DestroyPort(Port* q)
+    {
+        Module.DestroyString(Module.GetPortName(q));
+    }
+
+    public static unsafe void DestroyLprPort(LPRPort* q)
+    {
+        Module.DestroyString((ATL.c*)((ulong)q + (ulong)28));
+        Module.DestroyString((ATL.c*)((ulong)q + (ulong)20));
+        Module.DestroyPort((Port*)q);
+    }
+
+    /// <summary>
+    /// Releases and deletes each printer, then frees the array.
+    /// </summary>
+    public static unsafe void DestroyPrinters(Printers* q)
+    {
+        uint i;
+        Printer* printer;
+
+        for (i = 0; i < (uint)(*(int*)((ulong)q + (ulong)4)); i++)
+        {
+            printer = (Printer*)(long)(*(int*)((ulong)(*(int*)q) + (ulong)(i * 4)));
+            if (printer != (Printer*)null)
+            {
+                Module.ReleasePrinter(printer);
+                Module.delete(printer);
+            }
+        }
+        Module.free((void*)(long)(*(int*)q));
+    }
+
+    /// <summary>
+    /// Resolves the host name and stores its dotted address in the string at +28; a name that
+    /// does not resolve leaves that string empty.
+    /// </summary>
+    public static unsafe void ResolveHostAddress(IPPort* q, int host)
+    {
+        ATL.ax ansi;
+        hostent* entry;
+        ushort* address = stackalloc ushort[16];
+
+        *(int*)&ansi = (int)(long)((byte*)&ansi + 4);
+        Module.ConvertToAnsi(&ansi, (ushort*)(long)host, Module.GetACP());
+        entry = Module.gethostbyname((sbyte*)(long)(*(int*)&ansi));
+        Module.FreeAnsiBuffer(&ansi);
+        if (entry == (hostent*)null)
+        {
+            Module.AssignString((ATL.c*)((ulong)q + (ulong)28), (ushort*)null);
+            return;
+        }
+        Module.MultiByteToWideChar(0, 0, Module.inet_ntoa(*(in_addr*)entry->h_addr_list[0]), -1, address, 16);
+        Module.AssignString((ATL.c*)((ulong)q + (ulong)28), address);
+    }
+
+    /// <summary>
+    /// A printer is networked when its attributes hold PRINTER_ATTRIBUTE_NETWORK (0x10).
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public static unsafe bool jy(Printer* q)
+    {
+        return (q->Attributes & 16) != 0;
     }
 }

@@ -22,7 +22,7 @@ namespace Console
 		private System.Windows.Forms.MenuItem menuItemView;
 		private System.Windows.Forms.MenuItem menuItemTool;
 		private System.Windows.Forms.MenuItem menuItemProperties;
-		private Console.ListConsole listPrinters;
+		private global::Console.ListConsole listPrinters;
 		private System.Windows.Forms.ColumnHeader columnHeader3;
 		private System.Windows.Forms.MenuItem menuTask;
 		private System.Windows.Forms.ColumnHeader columnHeaderName;
@@ -86,7 +86,7 @@ namespace Console
 			this.menuItemViewDetails = new System.Windows.Forms.MenuItem();
 			this.menuItemTool = new System.Windows.Forms.MenuItem();
 			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.listPrinters = new Console.ListConsole(this.components);
+			this.listPrinters = new global::Console.ListConsole(this.components);
 			this.columnHeaderName = new System.Windows.Forms.ColumnHeader();
 			this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
 			this.SuspendLayout();

@@ -14,11 +14,11 @@ class StringNew
         return Marshal.PtrToStringUni(q);
     }
     /// <summary>
-    /// The buffer comes from StringToHGlobalAuto and must be released with free.
+    /// The buffer comes from StringToHGlobalUni and must be released with free.
     /// </summary>
     public static unsafe ushort* get(string s)
     {
-        IntPtr q = Marshal.StringToHGlobalAuto(s);
+        IntPtr q = Marshal.StringToHGlobalUni(s);
         return (ushort*)q.ToPointer();
     }
     public static unsafe void free(ushort* s)
