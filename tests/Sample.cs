@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Console;
@@ -14,6 +15,8 @@ public class Sample : IDisposable
 	public static readonly string Printers = Path.Combine(Path.GetTempPath(), "test-printers.txt");
 	public readonly string Db = Path.GetTempFileName();
 	private readonly string savedLocation = Database.Location;
+	// LoadHdw reads the models beside the executable, which here is the test runner's host.
+	private readonly string models = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "PrinterHdw.xml");
 
 	public Sample()
 	{
@@ -27,32 +30,44 @@ public class Sample : IDisposable
 		Environment.SetEnvironmentVariable("WINSPOOL_PRINTERS", Printers);
 		File.Delete(Db);
 		Database.Location = Db;
+		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterHdw.xml"), models, true);
 	}
 
 	public void Dispose()
 	{
 		Database.Location = savedLocation;
 		File.Delete(Db);
+		File.Delete(models);
 	}
 
 	/// <summary>
-	/// Answers the modal dialogs that open while it runs, in order, and closes any beyond them.
+	/// Answers the modal dialogs that come on top while it runs, in order, and closes any beyond
+	/// them. A dialog that comes back on top is answered again.
+	/// Each answer runs from the message queue, so that the dialogs it opens are answered too.
 	/// </summary>
 	public static Timer Answer(params Action<Form>[] answers)
 	{
 		Timer timer = new Timer { Interval = 50 };
-		int next = 0;
-		Form handled = null;
+		Queue<Action<Form>> next = new Queue<Action<Form>>(answers);
+		Form last = null;
 		timer.Tick += delegate
 		{
 			Form top = Application.OpenForms.Count == 0 ? null : Application.OpenForms[Application.OpenForms.Count - 1];
-			if (top == null || top == handled || !top.Modal)
+			if (top == null || !top.Modal || !top.Visible || top == last)
 				return;
-			handled = top;
-			if (next < answers.Length)
-				answers[next++](top);
-			else
-				top.Close();
+			last = top;
+			Action<Form> answer = next.Count > 0 ? next.Dequeue() : f => f.Close();
+			top.BeginInvoke((MethodInvoker) delegate
+			{
+				try
+				{
+					answer(top);
+				}
+				catch
+				{
+					top.Close();
+				}
+			});
 		};
 		timer.Start();
 		return timer;
