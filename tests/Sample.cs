@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Console;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,7 +15,8 @@ public class Sample : IDisposable
 {
 	public static readonly string Printers = Path.Combine(Path.GetTempPath(), "test-printers.txt");
 	public readonly string Db = Path.GetTempFileName();
-	private readonly string savedLocation = Database.Location;
+	// The user's own setting, which an empty one stands for when there is none.
+	private readonly string savedLocation = Registry.CurrentUser.CreateSubKey(@"Software\PrinterConsole").GetValue("Database", "") as string;
 	// LoadHdw reads the models beside the executable, which here is the test runner's host.
 	private readonly string models = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "PrinterHdw.xml");
 
