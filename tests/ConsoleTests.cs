@@ -264,6 +264,21 @@ public class ConsoleTests : Sample
 	}
 
 	[Fact]
+	public void RowThatFailsToSaveKeepsItsErrorAndTheOthersAreSaved()
+	{
+		Save("Financeiro", 0);
+		DSPrinter ds = new DSPrinter();
+		new Database().Get(ds);
+		ds.Printer.FindBynmPrinter("Financeiro").stKeepHistory = 1;
+		ds.Printer.AddPrinterRow("Recepção", 1, 0, null, null, null);
+		File.Delete(Db);
+		new Database().Set(ds);
+		Assert.True(ds.Printer.FindBynmPrinter("Financeiro").HasErrors);
+		Assert.False(ds.Printer.FindBynmPrinter("Recepção").HasErrors);
+		Assert.Equal(1, Row("Recepção").stKeepHistory);
+	}
+
+	[Fact]
 	public void CopiesCannotBeQueriedWithoutTheirColumn()
 	{
 		using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Db))

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.ComponentModel;
 using Nordanix.PrintingServices;
 using Xunit;
 
@@ -29,7 +30,7 @@ public class PrintingServicesTests : Sample
 		Queue q = new Queue();
 		Assert.False(printer.Get(@"\\outro", q));
 		Assert.Empty(q);
-		Assert.False(string.IsNullOrEmpty(printer.LastErrorMessage));
+		Assert.Equal(new Win32Exception(1722).Message, printer.LastErrorMessage);
 	}
 
 	[Fact]
@@ -63,7 +64,7 @@ public class PrintingServicesTests : Sample
 	{
 		MgdPrinter printer = new MgdPrinter();
 		Assert.False(printer.Open("Nenhuma"));
-		Assert.False(string.IsNullOrEmpty(printer.LastErrorMessage));
+		Assert.Equal(new Win32Exception(1801).Message, printer.LastErrorMessage);
 		Assert.Equal("", printer.getModel());
 	}
 
