@@ -29,6 +29,7 @@ public class PrintingServicesTests : Sample
 		MgdPrinter printer = new MgdPrinter();
 		Queue q = new Queue();
 		Assert.False(printer.Get(@"\\outro", q));
+		Assert.False(printer.GetNetworked(@"\\outro", q));
 		Assert.Empty(q);
 		Assert.Equal(new Win32Exception(1722).Message, printer.LastErrorMessage);
 	}

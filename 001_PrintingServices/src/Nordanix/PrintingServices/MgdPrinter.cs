@@ -76,8 +76,7 @@ namespace Nordanix.PrintingServices
         [return:MarshalAsAttribute(UnmanagedType.U1)] 
         public bool GetNetworked([In] string asComputer, [In] Queue q)
         {
-            Get(asComputer, q, 2u, Network.Networked);
-            return true;
+            return Get(asComputer, q, 2u, Network.Networked);
         }
         [return:MarshalAsAttribute(UnmanagedType.U1)] 
         public unsafe bool isNetworked()
