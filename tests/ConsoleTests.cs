@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -137,30 +138,44 @@ public class ConsoleTests : Sample
 		}
 	}
 
-	[Fact]
-	public void OkSavesUpdatesTheListAndNotifiesTheService()
+	/// <summary>
+	/// Stands for the tracking service until stopped: records each change, then answers it.
+	/// </summary>
+	private static TcpListener Service(List<string> received)
 	{
 		TcpListener service = new TcpListener(IPAddress.Loopback, PSSChgNotifier.DefaultPort);
 		service.Start();
-		string received = null;
-		Thread thread = new Thread(() =>
+		new Thread(() =>
 		{
-			using (TcpClient client = service.AcceptTcpClient())
-			using (StreamReader reader = new StreamReader(client.GetStream()))
-			using (StreamWriter writer = new StreamWriter(client.GetStream()))
+			try
 			{
-				received = reader.ReadLine();
-				writer.WriteLine("OK");
+				while (true)
+					using (TcpClient client = service.AcceptTcpClient())
+					using (StreamReader reader = new StreamReader(client.GetStream()))
+					using (StreamWriter writer = new StreamWriter(client.GetStream()))
+					{
+						received.Add(reader.ReadLine());
+						writer.WriteLine("OK");
+					}
 			}
-		});
-		thread.Start();
+			catch (SocketException)
+			{
+			}
+		}).Start();
+		return service;
+	}
+
+	[Fact]
+	public void OkSavesUpdatesTheListAndNotifiesTheService()
+	{
+		List<string> received = new List<string>();
+		TcpListener service = Service(received);
 		using (frmConsole form = Shown())
 		{
 			using (Answer(f => { Check(f, "checkBoxKeepHistory"); Click(f, "buttonOk"); }))
 				Properties(form, "Financeiro");
-			thread.Join(5000);
 			service.Stop();
-			Assert.Equal("ktKeepHistoryOn Financeiro", received);
+			Assert.Equal(new[] { "ktKeepHistoryOn Financeiro" }, received);
 			Assert.Equal(1, Row("Financeiro").stKeepHistory);
 			Assert.Equal("Financeiro Sim", Items((ListView) form.Controls["listPrinters"])[0]);
 		}
@@ -191,6 +206,15 @@ public class ConsoleTests : Sample
 			Assert.Equal(S("TITLE_SELECTED_ITENS_PROPERTIES") + " Indeterminate", seen);
 			Assert.Equal(1, Row("Financeiro").stKeepHistory);
 			Assert.Equal(0, Row("Recepção").stKeepHistory);
+
+			// Set to the first printer's value, only the printer that changes is notified.
+			List<string> received = new List<string>();
+			TcpListener service = Service(received);
+			using (Answer(f => { ((CheckBox) f.Controls["checkBoxKeepHistory"]).CheckState = CheckState.Checked; Click(f, "buttonOk"); }))
+				Properties(form, "Financeiro", "Recepção");
+			service.Stop();
+			Assert.Equal(new[] { "ktKeepHistoryOn Recepção" }, received);
+			Assert.Equal(1, Row("Recepção").stKeepHistory);
 		}
 	}
 
@@ -224,8 +248,6 @@ public class ConsoleTests : Sample
 		{
 			using (Answer(
 				f => { Check(f, "checkBoxAccountCopy"); Click(f, "buttonOk"); },
-				box => box.Close(),
-				login => { login.Controls["textUser"].Text = "admin"; Click(login, "buttonOk"); },
 				box => box.Close(),
 				path => { path.Controls["textPath"].Text = "/var/log/copias"; Click(path, "buttonOk"); }))
 				Properties(form, "Arquivo");

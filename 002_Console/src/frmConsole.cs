@@ -314,19 +314,27 @@ namespace Console
 		}
 
 		/// <summary>
-		/// Shows Properties and its separator only once at least one item is selected. Nothing here
-		/// hides them again when the selection becomes empty.
+		/// Shows Properties and its separator while at least one item is selected, and hides them
+		/// when the selection becomes empty.
 		/// </summary>
 		protected void OnItemSelected()
 		{
+			// The previous context menu is disposed before it is replaced or dropped.
+			if (listPrinters.ContextMenu != null)
+				listPrinters.ContextMenu.Dispose();
 			if (listPrinters.SelectedItems.Count > 0)
 			{
 				menuItemSeparator1.Visible = true;
 				menuItemProperties.Visible = true;
 				// CloneMenu is used because a MenuItem can belong to only one menu, and
-				// menuItemProperties already sits in the Tarefa menu. A new ContextMenu is built
-				// on every call.
+				// menuItemProperties already sits in the Tarefa menu.
 				listPrinters.ContextMenu = new ContextMenu(new MenuItem []{ this.menuItemProperties.CloneMenu() });
+			}
+			else
+			{
+				menuItemSeparator1.Visible = false;
+				menuItemProperties.Visible = false;
+				listPrinters.ContextMenu = null;
 			}
 		}
 

@@ -303,11 +303,12 @@ namespace Console
 		}
 
 		/// <summary>
-		/// Credentials are required exactly when the auth button is shown.
+		/// Credentials are required when the auth button is shown, except for method 6, which uses
+		/// it for a log folder.
 		/// </summary>
 		protected bool requireAuth()
 		{
-			return buttonAuth.Visible;
+			return buttonAuth.Visible && nAccountCopy != 6;
 		}
 		private void buttonOk_Click(object sender, System.EventArgs e)
 		{
@@ -408,10 +409,11 @@ namespace Console
 				{
 					if (checkBoxKeepHistory.CheckState != CheckState.Indeterminate)
 					{
+						// Column 1 still shows this printer's original setting, so each printer is
+						// notified when the choice differs from its own value.
+						bool bChanged = (lvip.SubItems[1].Text != sHistoryStatus);
 						lvip.SubItems[1].Text = sHistoryStatus;
-						// bKeepHistory holds the first selected printer's original setting, so
-						// every printer is notified only when the choice differs from that value.
-						if ((bKeepHistory != checkBoxKeepHistory.Checked))
+						if (bChanged)
 						{
 							if (checkBoxKeepHistory.Checked)
 							{
