@@ -158,8 +158,10 @@ public class ConsoleTests : Sample
 						writer.WriteLine("OK");
 					}
 			}
-			catch (SocketException)
+			catch (System.Exception)
 			{
+				// Stop ends the loop: in Accept it throws a SocketException, before it an
+				// InvalidOperationException.
 			}
 		}).Start();
 		return service;
