@@ -1083,7 +1083,7 @@ partial class Module
     /// A printer is networked when its attributes hold PRINTER_ATTRIBUTE_NETWORK (0x10).
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool jy(Printer* q)
+    public static unsafe bool IsNetworked(Printer* q)
     {
         return (q->Attributes & 16) != 0;
     }

@@ -82,7 +82,7 @@ namespace Nordanix.PrintingServices
         public unsafe bool isNetworked()
         {
             // Requires pPrinter to be set first.
-            return Module.jy(pPrinter);
+            return Module.IsNetworked(pPrinter);
         }
         public void __dtor()
         {
@@ -96,7 +96,7 @@ namespace Nordanix.PrintingServices
         /// <summary>
         /// Lists through EnumPrintersW, at level 2 with the given flags, the printers of
         /// asComputer (null: this machine) whose network state fits network, and enqueues their
-        /// names. Networked is decided by Module.jy, as isNetworked decides it.
+        /// names. Networked is decided by Module.IsNetworked, as isNetworked decides it.
         /// </summary>
         [return:MarshalAsAttribute(UnmanagedType.U1)]
         protected unsafe bool Get([In] string asComputer, [In] Queue q, uint flags, Network network)
@@ -117,7 +117,7 @@ namespace Nordanix.PrintingServices
                 for (uint i = 0; i < returned; i++)
                 {
                     printer.Attributes = info[i].Attributes;
-                    if (network == Network.Irrelevant || Module.jy(&printer) == (network == Network.Networked))
+                    if (network == Network.Irrelevant || Module.IsNetworked(&printer) == (network == Network.Networked))
                         q.Enqueue(StringNew.getMgd(info[i].pPrinterName));
                 }
                 return true;
