@@ -252,18 +252,18 @@ partial class Module
     /// Destroys nElements consecutive 4-byte string slots without freeing their storage. Zero
     /// elements does nothing.
     /// </summary>
-    public static unsafe void DestructStrings(ATL.c* pElements, uint nElements)
+    public static unsafe void DestructStrings(ATL.CStringT* pElements, uint nElements)
     {
         if ((uint)0 < nElements)
         {
             uint remaining;
             remaining = nElements;
-            ATL.c* element;
+            ATL.CStringT* element;
             element = pElements;
             do
             {
                 Module.DestroyString(element);
-                element = (ATL.c*)((ulong)element + (ulong)4);
+                element = (ATL.CStringT*)((ulong)element + (ulong)4);
                 remaining = remaining - (uint)1;
             } while (remaining > (uint)0);
         }
@@ -274,7 +274,7 @@ partial class Module
     /// only the string is destroyed, which suits objects not allocated with new. The pointer is
     /// returned either way.
     /// </summary>
-    public static unsafe void* DeleteString(ATL.c* q, uint s)
+    public static unsafe void* DeleteString(ATL.CStringT* q, uint s)
     {
         Module.DestroyString(q);
         if ((s & (uint)1) != (uint)0)
@@ -287,7 +287,7 @@ partial class Module
     /// length. A shared buffer (reference count above 1) is forked into a private copy. A buffer
     /// this string owns alone grows only when its allocation is too small.
     /// </summary>
-    public static unsafe void PrepareWrite(ATL.f* q, int nLength)
+    public static unsafe void PrepareWrite(ATL.CSimpleStringT* q, int nLength)
     {
         int newLength;
         ATL.CStringData* data;
@@ -333,7 +333,7 @@ partial class Module
     /// <summary>
     /// A null source is treated as an empty string.
     /// </summary>
-    public static unsafe ATL.c* AssignString(ATL.c* q, ushort* pszSrc)
+    public static unsafe ATL.CStringT* AssignString(ATL.CStringT* q, ushort* pszSrc)
     {
         int length;
 
@@ -341,13 +341,13 @@ partial class Module
             length = 0;
         else
             length = (int)Module.wcslen(pszSrc);
-        Module.SetString((ATL.f*)q, pszSrc, length);
+        Module.SetString((ATL.CSimpleStringT*)q, pszSrc, length);
         return q;
     }
 
-    public static unsafe ATL.e* GetErrorMessages(Error* q)
+    public static unsafe ATL.CAtlArray* GetErrorMessages(Error* q)
     {
-        return (ATL.e*)((ulong)q + (ulong)12);
+        return (ATL.CAtlArray*)((ulong)q + (ulong)12);
     }
 
     public static unsafe int GetErrorPosition(Error* q)
@@ -369,10 +369,10 @@ partial class Module
     /// Destroys each element and then frees the block. A null data pointer does nothing, and a zero
     /// count frees the block without destroying anything.
     /// </summary>
-    public static unsafe void DestroyStringArray(ATL.e* q)
+    public static unsafe void DestroyStringArray(ATL.CAtlArray* q)
     {
         uint data, count;
-        ATL.c* element;
+        ATL.CStringT* element;
 
         data = (uint)(*(int*)(long)q);
         if (data != (uint)0)
@@ -380,11 +380,11 @@ partial class Module
             count = (uint)(*(int*)((ulong)q + (ulong)4));
             if ((uint)0 < count)
             {
-                element = (ATL.c*)data;
+                element = (ATL.CStringT*)data;
                 do
                 {
                     Module.DestroyString(element);
-                    element = (ATL.c*)((ulong)element + (ulong)4);
+                    element = (ATL.CStringT*)((ulong)element + (ulong)4);
                     count = count - (uint)1;
                 } while (count > (uint)0);
             }
@@ -406,7 +406,7 @@ partial class Module
     {
         SystemError* closingMessages;
         int length;
-        ATL.f* message;
+        ATL.CSimpleStringT* message;
         SystemError* textMessages;
         SystemError* openingMessages;
 
@@ -414,11 +414,11 @@ partial class Module
         if ((uint)0 >= (uint)(*(int*)((ulong)openingMessages + (ulong)4)))
             Module.ThrowHResult(-2147024809);
         // 40 is '(' and 41 is ')'.
-        Module.AppendChar((ATL.f*)(*(int*)(long)openingMessages), 40);
+        Module.AppendChar((ATL.CSimpleStringT*)(*(int*)(long)openingMessages), 40);
         textMessages = (SystemError*)((ulong)q + (ulong)12);
         if ((uint)0 >= (uint)(*(int*)((ulong)textMessages + (ulong)4)))
             Module.ThrowHResult(-2147024809);
-        message = (ATL.f*)(*(int*)(long)textMessages);
+        message = (ATL.CSimpleStringT*)(*(int*)(long)textMessages);
         if (info == (ushort*)null)
             length = 0;
         else
@@ -427,10 +427,10 @@ partial class Module
         closingMessages = (SystemError*)((ulong)q + (ulong)12);
         if ((uint)0 >= (uint)(*(int*)((ulong)closingMessages + (ulong)4)))
             Module.ThrowHResult(-2147024809);
-        Module.AppendChar((ATL.f*)(*(int*)(long)closingMessages), 41);
+        Module.AppendChar((ATL.CSimpleStringT*)(*(int*)(long)closingMessages), 41);
     }
 
-    public static unsafe ushort* GetStringBuffer(ATL.f* q)
+    public static unsafe ushort* GetStringBuffer(ATL.CSimpleStringT* q)
     {
         return *(ushort**)q;
     }
@@ -438,7 +438,7 @@ partial class Module
     /// <summary>
     /// A null source appends nothing.
     /// </summary>
-    public static unsafe ATL.c* AppendAssign(ATL.c* q, ushort* pszSrc)
+    public static unsafe ATL.CStringT* AppendAssign(ATL.CStringT* q, ushort* pszSrc)
     {
         int length;
 
@@ -446,7 +446,7 @@ partial class Module
             length = 0;
         else
             length = (int)Module.wcslen(pszSrc);
-        Module.AppendString((ATL.f*)q, pszSrc, length);
+        Module.AppendString((ATL.CSimpleStringT*)q, pszSrc, length);
         return q;
     }
 
@@ -463,10 +463,10 @@ partial class Module
     /// <summary>
     /// Host resolution runs on every call, before the address string at offset 28 is returned.
     /// </summary>
-    public static unsafe ATL.c* GetAddress(IPPort* q)
+    public static unsafe ATL.CStringT* GetAddress(IPPort* q)
     {
         Module.ResolveHostAddress(q, *(int*)((ulong)q + (ulong)20));
-        return (ATL.c*)((ulong)q + (ulong)28);
+        return (ATL.CStringT*)((ulong)q + (ulong)28);
     }
 
     /// <summary>
@@ -493,9 +493,9 @@ partial class Module
         return (uint)3;
     }
 
-    public static unsafe ATL.c* GetPortName(Port* q)
+    public static unsafe ATL.CStringT* GetPortName(Port* q)
     {
-        return (ATL.c*)((ulong)q + (ulong)12);
+        return (ATL.CStringT*)((ulong)q + (ulong)12);
     }
 
     /// <summary>
@@ -503,7 +503,7 @@ partial class Module
     /// be null.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool StringEquals(ATL.c* str1, ushort* psz2)
+    public static unsafe bool StringEquals(ATL.CStringT* str1, ushort* psz2)
     {
         return Module.wcscmp(*(ushort**)(long)str1, psz2) == 0 ? true : false;
     }
@@ -583,7 +583,7 @@ partial class Module
     /// count: 100 bins with thresholds 0.25 and 2.25 give a shrink point of 25 and a grow point of
     /// 225 entries.
     /// </summary>
-    public static unsafe ATL.au* InitializeMap(ATL.au* q, uint nBins, float fOptimalLoad, float fLoThreshold, float fHiThreshold, uint nBlockSize)
+    public static unsafe ATL.CAtlMap* InitializeMap(ATL.CAtlMap* q, uint nBins, float fOptimalLoad, float fLoThreshold, float fHiThreshold, uint nBlockSize)
     {
         uint loRehash;
         float bins;
@@ -609,7 +609,7 @@ partial class Module
         return q;
     }
 
-    public static unsafe void DestroyMap(ATL.au* q)
+    public static unsafe void DestroyMap(ATL.CAtlMap* q)
     {
         Module.RemoveAllNodes(q);
     }
@@ -630,7 +630,7 @@ partial class Module
     /// A null pointer does nothing. Otherwise the Printers object is destroyed first and its memory
     /// released after.
     /// </summary>
-    public static unsafe void DestroyPrintersPointer(std.av* q)
+    public static unsafe void DestroyPrintersPointer(std.unique_ptr* q)
     {
         Printers* printers;
 
@@ -650,7 +650,7 @@ partial class Module
     /// Frees only a heap buffer, since the inline buffer at q+4 is part of the object. A null
     /// pointer also reaches free, which ignores it.
     /// </summary>
-    public static unsafe void FreeAnsiBuffer(ATL.ax* q)
+    public static unsafe void FreeAnsiBuffer(ATL.CW2AEX* q)
     {
         uint buffer;
 
@@ -663,7 +663,7 @@ partial class Module
     /// When the text fits in 128 bytes it is written through the pointer already stored at q, which
     /// this method does not set. A null psz stores a null pointer and converts nothing.
     /// </summary>
-    public static unsafe void ConvertToAnsi(ATL.ax* q, ushort* psz, uint nCodePage)
+    public static unsafe void ConvertToAnsi(ATL.CW2AEX* q, ushort* psz, uint nCodePage)
     {
         sbyte* buffer;
         int size, length;
@@ -744,11 +744,11 @@ partial class Module
     }
 
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool GrowBuffer(ATL.e* q, uint nNewSize)
+    public static unsafe bool GrowBuffer(ATL.CAtlArray* q, uint nNewSize)
     {
         uint growBy, initialSize, newMaxSize, grownSize;
         void* initial;
-        ATL.c* buffer;
+        ATL.CStringT* buffer;
         uint maxSize;
 
         maxSize = (uint)(*(int*)((ulong)q + (ulong)8));
@@ -794,17 +794,17 @@ partial class Module
                 {
                     newMaxSize = nNewSize;
                 }
-                buffer = (ATL.c*)Module.malloc(newMaxSize << 2);
-                if (buffer == (ATL.c*)null)
+                buffer = (ATL.CStringT*)Module.malloc(newMaxSize << 2);
+                if (buffer == (ATL.CStringT*)null)
                 {
                     return (byte)0 != 0;
                 }
                 // The elements are moved as raw bytes and the old block is freed without
                 // destroying them, so each string passes to the new block. Destroying the old
                 // elements here would release strings the new block still points to.
-                Module.memmove(buffer, *(ATL.c**)(long)q, (uint)(*(int*)((ulong)q + (ulong)4) << 2));
+                Module.memmove(buffer, *(ATL.CStringT**)(long)q, (uint)(*(int*)((ulong)q + (ulong)4) << 2));
                 Module.free(*(void**)(long)q);
-                *(ATL.c**)(long)q = buffer;
+                *(ATL.CStringT**)(long)q = buffer;
                 *(int*)((ulong)q + (ulong)8) = (int)newMaxSize;
             }
         }
@@ -812,10 +812,10 @@ partial class Module
     }
 
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static unsafe bool SetCount(ATL.e* q, uint nNewSize, int nGrowBy)
+    public static unsafe bool SetCount(ATL.CAtlArray* q, uint nNewSize, int nGrowBy)
     {
         uint count, data, remaining;
-        ATL.c* element;
+        ATL.CStringT* element;
 
         unchecked
         {
@@ -829,11 +829,11 @@ partial class Module
                     remaining = (uint)(*(int*)((ulong)q + (ulong)4));
                     if ((uint)0 < remaining)
                     {
-                        element = (ATL.c*)data;
+                        element = (ATL.CStringT*)data;
                         do
                         {
                             Module.DestroyString(element);
-                            element = (ATL.c*)((ulong)element + (ulong)4);
+                            element = (ATL.CStringT*)((ulong)element + (ulong)4);
                             remaining = remaining - (uint)1;
                         } while (remaining > (uint)0);
                     }
@@ -850,16 +850,16 @@ partial class Module
                 count = (uint)(*(int*)((ulong)q + (ulong)4));
                 // Only the slots from the old count up to nNewSize are constructed, because the
                 // moved elements keep their strings.
-                Module.ConstructStrings((ATL.c*)((ulong)count * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), nNewSize - count);
+                Module.ConstructStrings((ATL.CStringT*)((ulong)count * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
                 *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
             }
             else
             {
                 count = (uint)(*(int*)((ulong)q + (ulong)4));
                 if (nNewSize > count)
-                    Module.ConstructStrings((ATL.c*)((ulong)count * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), nNewSize - count);
+                    Module.ConstructStrings((ATL.CStringT*)((ulong)count * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
                 else if (count > nNewSize)
-                    Module.DestructStrings((ATL.c*)((ulong)nNewSize * (ulong)4 + (ulong)(*(ATL.c**)(long)q)), count - nNewSize);
+                    Module.DestructStrings((ATL.CStringT*)((ulong)nNewSize * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), count - nNewSize);
                 *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
             }
             return (byte)1 != 0;
@@ -900,7 +900,7 @@ partial class Module
     /// <summary>
     /// Drops one reference to the string's block and frees the block when none is left.
     /// </summary>
-    public static unsafe void DestroyString(ATL.c* q)
+    public static unsafe void DestroyString(ATL.CStringT* q)
     {
         int* data;
 
@@ -912,7 +912,7 @@ partial class Module
     /// <summary>
     /// Each of the nElements slots gets an empty string of its own.
     /// </summary>
-    public static unsafe void ConstructStrings(ATL.c* pElements, uint nElements)
+    public static unsafe void ConstructStrings(ATL.CStringT* pElements, uint nElements)
     {
         uint i;
 
@@ -923,19 +923,19 @@ partial class Module
     /// <summary>
     /// Replaces a shared buffer with a private copy that has room for nLength characters.
     /// </summary>
-    public static unsafe void ForkString(ATL.f* q, int nLength)
+    public static unsafe void ForkString(ATL.CSimpleStringT* q, int nLength)
     {
         ushort* chars;
 
         chars = (ushort*)(long)(*(int*)q);
         *(int*)q = (int)(long)Module.AllocateString(nLength, chars, *(int*)((long)chars - 12));
-        Module.DestroyString((ATL.c*)&chars);
+        Module.DestroyString((ATL.CStringT*)&chars);
     }
 
     /// <summary>
     /// Grows a buffer this string owns alone to nLength characters, keeping its characters.
     /// </summary>
-    public static unsafe void ReallocateString(ATL.f* q, int nLength)
+    public static unsafe void ReallocateString(ATL.CSimpleStringT* q, int nLength)
     {
         ushort* chars;
 
@@ -947,13 +947,13 @@ partial class Module
     /// <summary>
     /// Sets the length and writes the terminator after it.
     /// </summary>
-    private static unsafe void SetLength(ATL.f* q, int nLength)
+    private static unsafe void SetLength(ATL.CSimpleStringT* q, int nLength)
     {
         *(int*)(*(int*)q - 12) = nLength;
         ((ushort*)(long)(*(int*)q))[nLength] = 0;
     }
 
-    public static unsafe void SetString(ATL.f* q, ushort* pszSrc, int nLength)
+    public static unsafe void SetString(ATL.CSimpleStringT* q, ushort* pszSrc, int nLength)
     {
         Module.PrepareWrite(q, nLength);
         if (nLength > 0)
@@ -961,7 +961,7 @@ partial class Module
         Module.SetLength(q, nLength);
     }
 
-    public static unsafe void AppendString(ATL.f* q, ushort* pszSrc, int nLength)
+    public static unsafe void AppendString(ATL.CSimpleStringT* q, ushort* pszSrc, int nLength)
     {
         int length;
 
@@ -972,7 +972,7 @@ partial class Module
         Module.SetLength(q, length + nLength);
     }
 
-    public static unsafe void AppendChar(ATL.f* q, ushort ch)
+    public static unsafe void AppendChar(ATL.CSimpleStringT* q, ushort ch)
     {
         Module.AppendString(q, &ch, 1);
     }
@@ -993,20 +993,20 @@ partial class Module
     /// </summary>
     public static unsafe void SetErrorContext(SystemError* q, ushort* Method, ushort* Caller)
     {
-        ATL.e* messages;
+        ATL.CAtlArray* messages;
 
-        messages = (ATL.e*)((ulong)q + (ulong)12);
+        messages = (ATL.CAtlArray*)((ulong)q + (ulong)12);
         if (!Module.SetCount(messages, 2, -1))
             Module.ThrowOutOfMemory();
-        Module.AssignString((ATL.c*)(long)(*(int*)messages), Method);
-        Module.AssignString((ATL.c*)((ulong)(*(int*)messages) + (ulong)4), Caller);
+        Module.AssignString((ATL.CStringT*)(long)(*(int*)messages), Method);
+        Module.AssignString((ATL.CStringT*)((ulong)(*(int*)messages) + (ulong)4), Caller);
     }
 
     /// <summary>
     /// Frees the bins and the chain of node blocks, each of which starts with the next block's
     /// address, and leaves the map empty.
     /// </summary>
-    public static unsafe void RemoveAllNodes(ATL.au* q)
+    public static unsafe void RemoveAllNodes(ATL.CAtlMap* q)
     {
         int block, next;
 
@@ -1031,8 +1031,8 @@ partial class Module
 
     public static unsafe void DestroyLprPort(LPRPort* q)
     {
-        Module.DestroyString((ATL.c*)((ulong)q + (ulong)28));
-        Module.DestroyString((ATL.c*)((ulong)q + (ulong)20));
+        Module.DestroyString((ATL.CStringT*)((ulong)q + (ulong)28));
+        Module.DestroyString((ATL.CStringT*)((ulong)q + (ulong)20));
         Module.DestroyPort((Port*)q);
     }
 
@@ -1062,7 +1062,7 @@ partial class Module
     /// </summary>
     public static unsafe void ResolveHostAddress(IPPort* q, int host)
     {
-        ATL.ax ansi;
+        ATL.CW2AEX ansi;
         hostent* entry;
         ushort* address = stackalloc ushort[16];
 
@@ -1072,11 +1072,11 @@ partial class Module
         Module.FreeAnsiBuffer(&ansi);
         if (entry == (hostent*)null)
         {
-            Module.AssignString((ATL.c*)((ulong)q + (ulong)28), (ushort*)null);
+            Module.AssignString((ATL.CStringT*)((ulong)q + (ulong)28), (ushort*)null);
             return;
         }
         Module.MultiByteToWideChar(0, 0, Module.inet_ntoa(*(in_addr*)entry->h_addr_list[0]), -1, address, 16);
-        Module.AssignString((ATL.c*)((ulong)q + (ulong)28), address);
+        Module.AssignString((ATL.CStringT*)((ulong)q + (ulong)28), address);
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ public struct in_addr
 }
 
 /// <summary>
-/// Error: code at +4, source at +8, messages (an ATL.e of strings) at +12.
+/// Error: code at +4, source at +8, messages (an ATL.CAtlArray of strings) at +12.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 28)]
 public struct Error { }
@@ -101,7 +101,7 @@ public struct Printer
 }
 
 /// <summary>
-/// An array of Printer pointers laid out as ATL.e: data, count, capacity, grow-by.
+/// An array of Printer pointers laid out as ATL.CAtlArray: data, count, capacity, grow-by.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 16)]
 public struct Printers { }
@@ -114,16 +114,16 @@ namespace ATL
     /// A string: one 4-byte slot pointing at its UTF-16 characters, which CStringData precedes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct c { }
+    public struct CStringT { }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct f { }
+    public struct CSimpleStringT { }
 
     /// <summary>
     /// An array of strings: data, count, capacity, grow-by.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    public struct e { }
+    public struct CAtlArray { }
 
     /// <summary>
     /// The 16 bytes before a string's characters: manager, length +4, allocated length +8,
@@ -146,13 +146,13 @@ namespace ATL
     /// and +28, lock count +32, block size +36, blocks +40, free list +44.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 48)]
-    public struct au { }
+    public struct CAtlMap { }
 
     /// <summary>
     /// An ANSI conversion buffer: the pointer in use, then a 128-byte inline buffer.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 132)]
-    public struct ax { }
+    public struct CW2AEX { }
 }
 
 namespace std
@@ -161,5 +161,5 @@ namespace std
     /// An owning pointer to a Printers object.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct av { }
+    public struct unique_ptr { }
 }
