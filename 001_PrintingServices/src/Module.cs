@@ -254,7 +254,7 @@ partial class Module
     /// </summary>
     public static unsafe void DestructStrings(ATL.CStringT* pElements, uint nElements)
     {
-        if ((uint)0 < nElements)
+        if (0 < nElements)
         {
             uint remaining;
             remaining = nElements;
@@ -263,9 +263,9 @@ partial class Module
             do
             {
                 Module.DestroyString(element);
-                element = (ATL.CStringT*)((ulong)element + (ulong)4);
-                remaining = remaining - (uint)1;
-            } while (remaining > (uint)0);
+                element = (ATL.CStringT*)((ulong)element + 4);
+                remaining = remaining - 1;
+            } while (remaining > 0);
         }
     }
 
@@ -277,7 +277,7 @@ partial class Module
     public static unsafe void* DeleteString(ATL.CStringT* q, uint s)
     {
         Module.DestroyString(q);
-        if ((s & (uint)1) != (uint)0)
+        if ((s & 1) != 0)
             Module.delete(q);
         return q;
     }
@@ -298,13 +298,13 @@ partial class Module
         data = (ATL.CStringData*)(*(int*)q - 16);
         // Raising nLength to the current length keeps a fork or reallocation from cutting off
         // existing characters.
-        if (*(int*)((ulong)data + (ulong)4) > nLength)
-            nLength = *(int*)((ulong)data + (ulong)4);
-        if (*(int*)((ulong)data + (ulong)12) > 1)
+        if (*(int*)((ulong)data + 4) > nLength)
+            nLength = *(int*)((ulong)data + 4);
+        if (*(int*)((ulong)data + 12) > 1)
             Module.ForkString(q, nLength);
         else
         {
-            allocLength = *(int*)((ulong)data + (ulong)8);
+            allocLength = *(int*)((ulong)data + 8);
             if (allocLength < nLength)
             {
                 // Growth doubles up to 1024 characters and adds 1024 beyond that, then is raised
@@ -337,7 +337,7 @@ partial class Module
     {
         int length;
 
-        if (pszSrc == (ushort*)null)
+        if (pszSrc == null)
             length = 0;
         else
             length = (int)Module.wcslen(pszSrc);
@@ -347,7 +347,7 @@ partial class Module
 
     public static unsafe ATL.CAtlArray* GetErrorMessages(Error* q)
     {
-        return (ATL.CAtlArray*)((ulong)q + (ulong)12);
+        return (ATL.CAtlArray*)((ulong)q + 12);
     }
 
     public static unsafe int GetErrorPosition(Error* q)
@@ -357,12 +357,12 @@ partial class Module
 
     public static unsafe uint GetErrorCode(Error* q)
     {
-        return (uint)(*(int*)((ulong)q + (ulong)4));
+        return (uint)(*(int*)((ulong)q + 4));
     }
 
     public static unsafe int GetErrorSource(Error* q)
     {
-        return *(int*)((ulong)q + (ulong)8);
+        return *(int*)((ulong)q + 8);
     }
 
     /// <summary>
@@ -375,18 +375,18 @@ partial class Module
         ATL.CStringT* element;
 
         data = (uint)(*(int*)(long)q);
-        if (data != (uint)0)
+        if (data != 0)
         {
-            count = (uint)(*(int*)((ulong)q + (ulong)4));
-            if ((uint)0 < count)
+            count = (uint)(*(int*)((ulong)q + 4));
+            if (0 < count)
             {
                 element = (ATL.CStringT*)data;
                 do
                 {
                     Module.DestroyString(element);
-                    element = (ATL.CStringT*)((ulong)element + (ulong)4);
-                    count = count - (uint)1;
-                } while (count > (uint)0);
+                    element = (ATL.CStringT*)((ulong)element + 4);
+                    count = count - 1;
+                } while (count > 0);
             }
             Module.free(*(void**)(long)q);
         }
@@ -394,7 +394,7 @@ partial class Module
 
     public static unsafe int GetSystemErrorCode(SystemError* q)
     {
-        return *(int*)((ulong)q + (ulong)28);
+        return *(int*)((ulong)q + 28);
     }
 
     /// <summary>
@@ -410,22 +410,22 @@ partial class Module
         SystemError* textMessages;
         SystemError* openingMessages;
 
-        openingMessages = (SystemError*)((ulong)q + (ulong)12);
-        if ((uint)0 >= (uint)(*(int*)((ulong)openingMessages + (ulong)4)))
+        openingMessages = (SystemError*)((ulong)q + 12);
+        if (0 >= (uint)(*(int*)((ulong)openingMessages + 4)))
             Module.ThrowHResult(-2147024809);
         // 40 is '(' and 41 is ')'.
         Module.AppendChar((ATL.CSimpleStringT*)(*(int*)(long)openingMessages), 40);
-        textMessages = (SystemError*)((ulong)q + (ulong)12);
-        if ((uint)0 >= (uint)(*(int*)((ulong)textMessages + (ulong)4)))
+        textMessages = (SystemError*)((ulong)q + 12);
+        if (0 >= (uint)(*(int*)((ulong)textMessages + 4)))
             Module.ThrowHResult(-2147024809);
         message = (ATL.CSimpleStringT*)(*(int*)(long)textMessages);
-        if (info == (ushort*)null)
+        if (info == null)
             length = 0;
         else
             length = (int)Module.wcslen(info);
         Module.AppendString(message, info, length);
-        closingMessages = (SystemError*)((ulong)q + (ulong)12);
-        if ((uint)0 >= (uint)(*(int*)((ulong)closingMessages + (ulong)4)))
+        closingMessages = (SystemError*)((ulong)q + 12);
+        if (0 >= (uint)(*(int*)((ulong)closingMessages + 4)))
             Module.ThrowHResult(-2147024809);
         Module.AppendChar((ATL.CSimpleStringT*)(*(int*)(long)closingMessages), 41);
     }
@@ -442,7 +442,7 @@ partial class Module
     {
         int length;
 
-        if (pszSrc == (ushort*)null)
+        if (pszSrc == null)
             length = 0;
         else
             length = (int)Module.wcslen(pszSrc);
@@ -453,7 +453,7 @@ partial class Module
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool TryGetPaperId(Printer* q, short* paperId)
     {
-        return 0 != 0;
+        return false;
     }
 
     public static unsafe void ReleasePrinter(Printer* q)
@@ -465,8 +465,8 @@ partial class Module
     /// </summary>
     public static unsafe ATL.CStringT* GetAddress(IPPort* q)
     {
-        Module.ResolveHostAddress(q, *(int*)((ulong)q + (ulong)20));
-        return (ATL.CStringT*)((ulong)q + (ulong)28);
+        Module.ResolveHostAddress(q, *(int*)((ulong)q + 20));
+        return (ATL.CStringT*)((ulong)q + 28);
     }
 
     /// <summary>
@@ -477,7 +477,7 @@ partial class Module
         uint key;
 
         key = (uint)(*(int*)(long)q);
-        if (key != (uint)0)
+        if (key != 0)
         {
             Module.RegCloseKey((HKEY__*)(long)key);
             *(int*)(long)q = 0;
@@ -490,12 +490,12 @@ partial class Module
 
     public static uint GetPortKind()
     {
-        return (uint)3;
+        return 3;
     }
 
     public static unsafe ATL.CStringT* GetPortName(Port* q)
     {
-        return (ATL.CStringT*)((ulong)q + (ulong)12);
+        return (ATL.CStringT*)((ulong)q + 12);
     }
 
     /// <summary>
@@ -505,7 +505,7 @@ partial class Module
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool StringEquals(ATL.CStringT* str1, ushort* psz2)
     {
-        return Module.wcscmp(*(ushort**)(long)str1, psz2) == 0 ? true : false;
+        return Module.wcscmp(*(ushort**)(long)str1, psz2) == 0;
     }
 
     /// <summary>
@@ -515,24 +515,7 @@ partial class Module
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
     public static unsafe bool IsValidPrinter(Printer* q)
     {
-        int result, flag;
-        bool levelOk;
-
-        unchecked
-        {
-            levelOk = (uint)(*(int*)((ulong)q + (ulong)56)) > 2;
-            if (levelOk)
-            {
-                if (*(int*)((ulong)q + (ulong)52) != 0)
-                    flag = 1;
-                else
-                    flag = 0;
-                result = flag;
-            }
-            else
-                result = 0;
-            return (byte)result != 0 ? true : false;
-        }
+        return (uint)(*(int*)((ulong)q + 56)) > 2 && *(int*)((ulong)q + 52) != 0;
     }
 
     /// <summary>
@@ -542,7 +525,7 @@ partial class Module
     public static unsafe void* DeletePort(Port* q, uint s)
     {
         Module.DestroyPort(q);
-        if ((s & (uint)1) != (uint)0)
+        if ((s & 1) != 0)
             Module.delete(q);
         return q;
     }
@@ -553,8 +536,8 @@ partial class Module
     /// </summary>
     public static unsafe void UnlockPrinter(PrinterBase* q)
     {
-        if (*(byte*)((ulong)q + (ulong)4) != (byte)0)
-            Module.LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((ulong)q + (ulong)8));
+        if (*(byte*)((ulong)q + 4) != 0)
+            Module.LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((ulong)q + 8));
     }
 
     public static unsafe void DestroyCriticalSection(ATL.CCriticalSection* q)
@@ -589,23 +572,23 @@ partial class Module
         float bins;
 
         *(int*)(long)q = 0;
-        *(int*)((ulong)q + (ulong)4) = 0;
-        *(int*)((ulong)q + (ulong)8) = (int)nBins;
-        *(int*)((ulong)q + (ulong)32) = 0;
-        *(int*)((ulong)q + (ulong)36) = (int)nBlockSize;
-        *(int*)((ulong)q + (ulong)40) = 0;
-        *(int*)((ulong)q + (ulong)44) = 0;
-        *(float*)((ulong)q + (ulong)12) = fOptimalLoad;
-        *(float*)((ulong)q + (ulong)16) = fLoThreshold;
-        *(float*)((ulong)q + (ulong)20) = fHiThreshold;
+        *(int*)((ulong)q + 4) = 0;
+        *(int*)((ulong)q + 8) = (int)nBins;
+        *(int*)((ulong)q + 32) = 0;
+        *(int*)((ulong)q + 36) = (int)nBlockSize;
+        *(int*)((ulong)q + 40) = 0;
+        *(int*)((ulong)q + 44) = 0;
+        *(float*)((ulong)q + 12) = fOptimalLoad;
+        *(float*)((ulong)q + 16) = fLoThreshold;
+        *(float*)((ulong)q + 20) = fHiThreshold;
         bins = (float)nBins;
-        *(uint*)((ulong)q + (ulong)24) = (uint)(bins * fHiThreshold);
+        *(uint*)((ulong)q + 24) = (uint)(bins * fHiThreshold);
         loRehash = (uint)(bins * fLoThreshold);
-        *(int*)((ulong)q + (ulong)28) = (int)loRehash;
+        *(int*)((ulong)q + 28) = (int)loRehash;
         // A shrink threshold below 17 is cleared to 0, so small tables never rehash downward. 17
         // bins at 0.75 give 12, which becomes 0.
-        if (loRehash < (uint)17)
-            *(int*)((ulong)q + (ulong)28) = 0;
+        if (loRehash < 17)
+            *(int*)((ulong)q + 28) = 0;
         return q;
     }
 
@@ -621,7 +604,7 @@ partial class Module
     public static unsafe void* DeleteLprPort(LPRPort* q, uint s)
     {
         Module.DestroyLprPort(q);
-        if ((s & (uint)1) != (uint)0)
+        if ((s & 1) != 0)
             Module.delete(q);
         return q;
     }
@@ -635,7 +618,7 @@ partial class Module
         Printers* printers;
 
         printers = *(Printers**)(long)q;
-        if (printers != (Printers*)null)
+        if (printers != null)
         {
             Module.DestroyPrinters(printers);
             Module.delete(printers);
@@ -655,7 +638,7 @@ partial class Module
         uint buffer;
 
         buffer = (uint)(*(int*)(long)q);
-        if (buffer != (uint)((ulong)q + (ulong)4))
+        if (buffer != (uint)((ulong)q + 4))
             Module.free((void*)(long)buffer);
     }
 
@@ -670,7 +653,7 @@ partial class Module
 
         unchecked
         {
-            if (psz == (ushort*)null)
+            if (psz == null)
                 *(int*)(long)q = 0;
             else
             {
@@ -684,12 +667,12 @@ partial class Module
                 {
                     buffer = (sbyte*)Module.malloc((uint)size);
                     *(sbyte**)(long)q = buffer;
-                    if (buffer == (sbyte*)null)
+                    if (buffer == null)
                         Module.ThrowHResult(-2147024882);
                 }
                 // A zero return means the conversion failed, and the Win32 error is raised as an
                 // HRESULT.
-                if (Module.WideCharToMultiByte(nCodePage, (uint)0, psz, length, *(sbyte**)(long)q, size, (sbyte*)null, (int*)null) == 0)
+                if (Module.WideCharToMultiByte(nCodePage, 0, psz, length, *(sbyte**)(long)q, size, null, null) == 0)
                     Module.ThrowLastError();
             }
         }
@@ -707,7 +690,7 @@ partial class Module
         if ((int)error <= 0)
             result = error;
         else
-            result = error & (uint)65535 | (uint)2147942400;
+            result = error & 65535 | 2147942400;
         Module.ThrowHResult((int)result);
     }
 
@@ -738,7 +721,7 @@ partial class Module
 
     public static unsafe void InitSystemError(SystemError* q, ushort* Method, ushort* Caller, uint code)
     {
-        *(int*)((ulong)q + (ulong)28) = (int)code;
+        *(int*)((ulong)q + 28) = (int)code;
         Module.InitError(q);
         Module.SetErrorContext(q, Method, Caller);
     }
@@ -751,14 +734,14 @@ partial class Module
         ATL.CStringT* buffer;
         uint maxSize;
 
-        maxSize = (uint)(*(int*)((ulong)q + (ulong)8));
+        maxSize = (uint)(*(int*)((ulong)q + 8));
         if (nNewSize > maxSize)
         {
             if (*(int*)(long)q == 0)
             {
                 // The first allocation takes the larger of grow-by and the request, so grow-by 16
                 // with a request of 3 reserves 16 slots.
-                growBy = (uint)(*(int*)((ulong)q + (ulong)12));
+                growBy = (uint)(*(int*)((ulong)q + 12));
                 if (growBy > nNewSize)
                     initialSize = growBy;
                 else
@@ -769,21 +752,21 @@ partial class Module
                 *(void**)(long)q = initial;
                 if (initial == null)
                 {
-                    return (byte)0 != 0;
+                    return false;
                 }
-                *(int*)((ulong)q + (ulong)8) = (int)initialSize;
+                *(int*)((ulong)q + 8) = (int)initialSize;
             }
             else
             {
-                growBy = (uint)(*(int*)((ulong)q + (ulong)12));
+                growBy = (uint)(*(int*)((ulong)q + 12));
                 // A grow-by of zero means automatic: one eighth of the count, held between 4 and
                 // 1024. A count of 100 gives 12, 20 gives 4, and 10000 gives 1024.
-                if (growBy == (uint)0)
+                if (growBy == 0)
                 {
-                    growBy = (uint)(*(int*)((ulong)q + (ulong)4)) >> 3;
-                    if (growBy < (uint)4)
+                    growBy = (uint)(*(int*)((ulong)q + 4)) >> 3;
+                    if (growBy < 4)
                         growBy = 4;
-                    else if (growBy > (uint)1024)
+                    else if (growBy > 1024)
                         growBy = 1024;
                 }
                 // The new capacity is the larger of the old capacity plus grow-by and the request.
@@ -795,20 +778,20 @@ partial class Module
                     newMaxSize = nNewSize;
                 }
                 buffer = (ATL.CStringT*)Module.malloc(newMaxSize << 2);
-                if (buffer == (ATL.CStringT*)null)
+                if (buffer == null)
                 {
-                    return (byte)0 != 0;
+                    return false;
                 }
                 // The elements are moved as raw bytes and the old block is freed without
                 // destroying them, so each string passes to the new block. Destroying the old
                 // elements here would release strings the new block still points to.
-                Module.memmove(buffer, *(ATL.CStringT**)(long)q, (uint)(*(int*)((ulong)q + (ulong)4) << 2));
+                Module.memmove(buffer, *(ATL.CStringT**)(long)q, (uint)(*(int*)((ulong)q + 4) << 2));
                 Module.free(*(void**)(long)q);
                 *(ATL.CStringT**)(long)q = buffer;
-                *(int*)((ulong)q + (ulong)8) = (int)newMaxSize;
+                *(int*)((ulong)q + 8) = (int)newMaxSize;
             }
         }
-        return (byte)1 != 0;
+        return true;
     }
 
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -820,49 +803,49 @@ partial class Module
         unchecked
         {
             if (nGrowBy != -1)
-                *(int*)((ulong)q + (ulong)12) = nGrowBy;
-            if (nNewSize == (uint)0)
+                *(int*)((ulong)q + 12) = nGrowBy;
+            if (nNewSize == 0)
             {
                 data = (uint)(*(int*)(long)q);
-                if (data != (uint)0)
+                if (data != 0)
                 {
-                    remaining = (uint)(*(int*)((ulong)q + (ulong)4));
-                    if ((uint)0 < remaining)
+                    remaining = (uint)(*(int*)((ulong)q + 4));
+                    if (0 < remaining)
                     {
                         element = (ATL.CStringT*)data;
                         do
                         {
                             Module.DestroyString(element);
-                            element = (ATL.CStringT*)((ulong)element + (ulong)4);
-                            remaining = remaining - (uint)1;
-                        } while (remaining > (uint)0);
+                            element = (ATL.CStringT*)((ulong)element + 4);
+                            remaining = remaining - 1;
+                        } while (remaining > 0);
                     }
                     Module.free(*(void**)(long)q);
                     *(int*)(long)q = 0;
                 }
-                *(int*)((ulong)q + (ulong)4) = 0;
-                *(int*)((ulong)q + (ulong)8) = 0;
+                *(int*)((ulong)q + 4) = 0;
+                *(int*)((ulong)q + 8) = 0;
             }
-            else if (nNewSize > (uint)(*(int*)((ulong)q + (ulong)8)))
+            else if (nNewSize > (uint)(*(int*)((ulong)q + 8)))
             {
                 if (!Module.GrowBuffer(q, nNewSize))
-                    return (byte)0 != 0;
-                count = (uint)(*(int*)((ulong)q + (ulong)4));
+                    return false;
+                count = (uint)(*(int*)((ulong)q + 4));
                 // Only the slots from the old count up to nNewSize are constructed, because the
                 // moved elements keep their strings.
-                Module.ConstructStrings((ATL.CStringT*)((ulong)count * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
-                *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
+                Module.ConstructStrings((ATL.CStringT*)((ulong)count * 4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
+                *(int*)((ulong)q + 4) = (int)nNewSize;
             }
             else
             {
-                count = (uint)(*(int*)((ulong)q + (ulong)4));
+                count = (uint)(*(int*)((ulong)q + 4));
                 if (nNewSize > count)
-                    Module.ConstructStrings((ATL.CStringT*)((ulong)count * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
+                    Module.ConstructStrings((ATL.CStringT*)((ulong)count * 4 + (ulong)(*(ATL.CStringT**)(long)q)), nNewSize - count);
                 else if (count > nNewSize)
-                    Module.DestructStrings((ATL.CStringT*)((ulong)nNewSize * (ulong)4 + (ulong)(*(ATL.CStringT**)(long)q)), count - nNewSize);
-                *(int*)((ulong)q + (ulong)4) = (int)nNewSize;
+                    Module.DestructStrings((ATL.CStringT*)((ulong)nNewSize * 4 + (ulong)(*(ATL.CStringT**)(long)q)), count - nNewSize);
+                *(int*)((ulong)q + 4) = (int)nNewSize;
             }
-            return (byte)1 != 0;
+            return true;
         }
     }
 
@@ -884,7 +867,7 @@ partial class Module
         ushort* chars;
 
         data = (byte*)Module.malloc((uint)(16 + (nAlloc + 1) * 2));
-        if (data == (byte*)null)
+        if (data == null)
             Module.ThrowOutOfMemory();
         *(int*)data = 0;
         *(int*)(data + 4) = nLength;
@@ -905,7 +888,7 @@ partial class Module
         int* data;
 
         data = (int*)(*(int*)q - 16);
-        if (Module.InterlockedDecrement((int*)((ulong)data + (ulong)12)) <= 0)
+        if (Module.InterlockedDecrement((int*)((ulong)data + 12)) <= 0)
             Module.free(data);
     }
 
@@ -917,7 +900,7 @@ partial class Module
         uint i;
 
         for (i = 0; i < nElements; i++)
-            *(int*)((ulong)pElements + (ulong)(i * 4)) = (int)(long)Module.AllocateString(0, (ushort*)null, 0);
+            *(int*)((ulong)pElements + (ulong)(i * 4)) = (int)(long)Module.AllocateString(0, null, 0);
     }
 
     /// <summary>
@@ -995,11 +978,11 @@ partial class Module
     {
         ATL.CAtlArray* messages;
 
-        messages = (ATL.CAtlArray*)((ulong)q + (ulong)12);
+        messages = (ATL.CAtlArray*)((ulong)q + 12);
         if (!Module.SetCount(messages, 2, -1))
             Module.ThrowOutOfMemory();
         Module.AssignString((ATL.CStringT*)(long)(*(int*)messages), Method);
-        Module.AssignString((ATL.CStringT*)((ulong)(*(int*)messages) + (ulong)4), Caller);
+        Module.AssignString((ATL.CStringT*)((ulong)(*(int*)messages) + 4), Caller);
     }
 
     /// <summary>
@@ -1011,7 +994,7 @@ partial class Module
         int block, next;
 
         Module.free((void*)(long)(*(int*)q));
-        block = *(int*)((ulong)q + (ulong)40);
+        block = *(int*)((ulong)q + 40);
         while (block != 0)
         {
             next = *(int*)(long)block;
@@ -1019,9 +1002,9 @@ partial class Module
             block = next;
         }
         *(int*)q = 0;
-        *(int*)((ulong)q + (ulong)4) = 0;
-        *(int*)((ulong)q + (ulong)40) = 0;
-        *(int*)((ulong)q + (ulong)44) = 0;
+        *(int*)((ulong)q + 4) = 0;
+        *(int*)((ulong)q + 40) = 0;
+        *(int*)((ulong)q + 44) = 0;
     }
 
     public static unsafe void DestroyPort(Port* q)
@@ -1031,8 +1014,8 @@ partial class Module
 
     public static unsafe void DestroyLprPort(LPRPort* q)
     {
-        Module.DestroyString((ATL.CStringT*)((ulong)q + (ulong)28));
-        Module.DestroyString((ATL.CStringT*)((ulong)q + (ulong)20));
+        Module.DestroyString((ATL.CStringT*)((ulong)q + 28));
+        Module.DestroyString((ATL.CStringT*)((ulong)q + 20));
         Module.DestroyPort((Port*)q);
     }
 
@@ -1044,10 +1027,10 @@ partial class Module
         uint i;
         Printer* printer;
 
-        for (i = 0; i < (uint)(*(int*)((ulong)q + (ulong)4)); i++)
+        for (i = 0; i < (uint)(*(int*)((ulong)q + 4)); i++)
         {
             printer = (Printer*)(long)(*(int*)((ulong)(*(int*)q) + (ulong)(i * 4)));
-            if (printer != (Printer*)null)
+            if (printer != null)
             {
                 Module.ReleasePrinter(printer);
                 Module.delete(printer);
@@ -1070,13 +1053,13 @@ partial class Module
         Module.ConvertToAnsi(&ansi, (ushort*)(long)host, Module.GetACP());
         entry = Module.gethostbyname((sbyte*)(long)(*(int*)&ansi));
         Module.FreeAnsiBuffer(&ansi);
-        if (entry == (hostent*)null)
+        if (entry == null)
         {
-            Module.AssignString((ATL.CStringT*)((ulong)q + (ulong)28), (ushort*)null);
+            Module.AssignString((ATL.CStringT*)((ulong)q + 28), null);
             return;
         }
         Module.MultiByteToWideChar(0, 0, Module.inet_ntoa(*(in_addr*)entry->h_addr_list[0]), -1, address, 16);
-        Module.AssignString((ATL.CStringT*)((ulong)q + (ulong)28), address);
+        Module.AssignString((ATL.CStringT*)((ulong)q + 28), address);
     }
 
     /// <summary>
